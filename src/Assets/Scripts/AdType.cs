@@ -1,0 +1,4 @@
+public enum AdType {
+    Normal,
+    Special
+}

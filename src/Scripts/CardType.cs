@@ -1,0 +1,8 @@
+public enum CardType
+{
+	Del,
+	Pik,
+	Khesht,
+	Khaj,
+	None
+}

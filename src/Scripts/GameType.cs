@@ -1,0 +1,8 @@
+public enum GameType
+{
+	none,
+	hokm,
+	saras,
+	naras,
+	taknaras
+}

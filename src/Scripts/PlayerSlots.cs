@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerSlots : MonoBehaviour
+{
+	public Transform[] slots;
+}

@@ -1,0 +1,17 @@
+using System.Linq;
+using Xunit;
+
+namespace Hokm.Tests
+{
+	public class TextManagerTests
+	{
+		[Fact]
+		public void BreaksLinesAtTheLimitInVisualOrder()
+		{
+			TestGame.Start();
+			string text = TextManager.Instance.GetPersianTextWithEnter("سلام دوست من بازی حکم شروع شد", 10);
+			string[] logical = { "سلام دوست ", "من بازی حکم ", "شروع شد " };
+			Assert.Equal(logical.Select(l => new string(l.Reverse().ToArray())), text.Split('\n'));
+		}
+	}
+}
