@@ -161,7 +161,8 @@ namespace Hokm.Example
 			Console.WriteLine("Trump: " + (gm.gameType == GameType.hokm ? gm.hokm.ToString() : gm.gameType.ToString()) + ". Tricks: you " + gm.team1Score + ", them " + gm.team2Score + ". Game: you " + gm.team1GameScore + ", them " + gm.team2GameScore);
 			if (gm.fieldCards.Count > 0)
 				Console.WriteLine("Field: " + string.Join(", ", gm.fieldCards.Select(c => Name(c.player.id) + " " + CardName(c))));
-			Console.WriteLine("Your hand: " + string.Join("  ", gm.players[0].cards.Select((c, i) => (i + 1) + ") " + CardName(c))));
+			// On the trump panel the hakem holds only the first five cards dealt.
+			Console.WriteLine("Your hand: " + string.Join("  ", gm.players[0].cards.Take(prompt == "trump" ? 5 : 13).Select((c, i) => (i + 1) + ") " + CardName(c))));
 			switch (prompt)
 			{
 				case "trump":

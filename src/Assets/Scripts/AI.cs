@@ -14,7 +14,7 @@ public class AI {
     }
 
     public int findstrongestindex(CardType type, Player p) {
-        int num = 0;
+        int num = -1;
         int num2 = -1;
         for (int i = 0; i < p.cards.Count; i++) {
             if (p.cards[i].type == type && p.cards[i].getNumber() > num) {

@@ -1039,6 +1039,8 @@ public class GameManager : MonoBehaviour
             {
               GameManager.Instance.EnableLoseShowVideoPanel();
             }
+            else
+              isDontHaveAddForLastDast = true;
             while (true)
             {
               yield return new WaitForSeconds(0.1f);
