@@ -158,7 +158,7 @@ namespace Hokm.Example
 			GameManager gm = GameManager.Instance;
 			Console.WriteLine();
 			Console.WriteLine("You: " + Name(0) + ", partner: " + Name(2) + ", opponents: " + Name(1) + ", " + Name(3) + ". Hakem: " + Name(gm.hokmPlayerNumber));
-			Console.WriteLine("Trump: " + (gm.gameType == GameType.hokm ? gm.hokm.ToString() : gm.gameType.ToString()) + ". Tricks: you " + gm.team1Score + ", them " + gm.team2Score + ". Game: you " + gm.team1GameScore + ", them " + gm.team2GameScore);
+			Console.WriteLine("Trump: " + (gm.hokm != CardType.None ? gm.hokm.ToString() : gm.gameType.ToString()) + ". Tricks: you " + gm.team1Score + ", them " + gm.team2Score + ". Game: you " + gm.team1GameScore + ", them " + gm.team2GameScore);
 			if (gm.fieldCards.Count > 0)
 				Console.WriteLine("Field: " + string.Join(", ", gm.fieldCards.Select(c => Name(c.player.id) + " " + CardName(c))));
 			// On the trump panel the hakem holds only the first five cards dealt.

@@ -764,6 +764,7 @@ public class GameManager : MonoBehaviour
 
       currentPlayerNumber = current;
       currentPlayer = players[currentPlayerNumber];
+      DataBaseHandler.Instance.SetCurrentPlayer(currentPlayerNumber);
 
       if (currentPlayerNumber == 0)
       {
@@ -922,6 +923,7 @@ public class GameManager : MonoBehaviour
         DataBaseHandler.Instance.SetHokm(4);
         break;
     }
+    DataBaseHandler.Instance.SetHokm(ct);
 
     yield return StartCoroutine(SelectHokmAnimation(ct));
   }
@@ -1130,6 +1132,7 @@ public class GameManager : MonoBehaviour
       if (bestCard.player == players[i])
         currentPlayerNumber = i;
     }
+    DataBaseHandler.Instance.SetCurrentPlayer(currentPlayerNumber);
 
     yield return StartCoroutine(FieldCardToPlayer(p));
     if (team1Score >= 7 || team2Score >= 7)

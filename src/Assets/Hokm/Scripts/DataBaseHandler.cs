@@ -46,7 +46,7 @@ public class DataBaseHandler : MonoBehaviour
 
 	public void SetResumeOn()
 	{
-		PlayerPrefs.SetInt(hasResumeString , 0);
+		PlayerPrefs.SetInt(hasResumeString , 1);
 		PlayerPrefs.Save();
 	}
 
@@ -303,12 +303,12 @@ public class DataBaseHandler : MonoBehaviour
 		case 0:
 			return CardType.Del;
 		case 1:
-			return CardType.Del;
+			return CardType.Pik;
 		case 2:
-			return CardType.Del;
+			return CardType.Khesht;
 		case 3:
-			return CardType.Del;
-		default: return CardType.Del;
+			return CardType.Khaj;
+		default: return CardType.None;
 		}
 	}
 
@@ -473,7 +473,6 @@ public class DataBaseHandler : MonoBehaviour
 				}
 			}
 		}
-		GameManager.Instance.fieldCards.Reverse();
 	}
 
 
