@@ -1,5 +1,4 @@
 using System.Collections;
-using System.IO;
 using System.Linq;
 using Hokm.Example;
 using UnityEngine;
@@ -189,21 +188,14 @@ namespace Hokm.Tests
 			TestGame.PlayUntil(p => p == "turn");
 			PlayerPrefs.SetInt("rate", 0);
 			gm.EnableRatePanel();
-			StringWriter output = new StringWriter();
-			TextWriter console = System.Console.Out;
-			System.Console.SetOut(output);
-			try
+			string output = ConsoleOutput.Of(() =>
 			{
 				Assert.Equal("rate", Program.WaitForPrompt());
 				Program.Apply("rate", answer);
 				Assert.Equal("main", Program.WaitForPrompt());
-			}
-			finally
-			{
-				System.Console.SetOut(console);
-			}
+			});
 			Assert.Equal(rate, PlayerPrefs.GetInt("rate"));
-			Assert.Equal(opensStore, output.ToString().Contains("com.mtz.nativecode.AndroidNative.Rate(https://cafebazaar.ir/app/com.allalix.hokm/?l=fa)"));
+			Assert.Equal(opensStore, output.Contains("com.mtz.nativecode.AndroidNative.Rate(https://cafebazaar.ir/app/com.allalix.hokm/?l=fa)"));
 		}
 
 		[Fact]

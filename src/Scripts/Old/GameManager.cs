@@ -552,7 +552,7 @@ public class GameManager : MonoBehaviour
       for (int i=0;i<adsw.Count;i++)
       {
         DownAdsCanvas.gameObject.SetActive(true);
-        DownAds.currentAd = i;
+        DownAds.currentAd = adsw[i];
         DownAdsImage.sprite = Ananas.ads[adsw[i]].image;
         yield return new WaitForSeconds(40);
         DownAdsCanvas.gameObject.SetActive(false);
