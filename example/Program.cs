@@ -55,7 +55,9 @@ namespace Hokm.Example
 			{
 				Engine.Step();
 				string prompt = Prompt();
-				if (prompt != "main")
+				if (prompt == "main")
+					Engine.Step();
+				else
 					Watch();
 				if (prompt != null)
 					return prompt;
