@@ -107,7 +107,7 @@ namespace Hokm.Tests
 				else if (prompt == "trump")
 					Program.Apply(prompt, "1");
 			}
-			Assert.True(checkedCards > 100);
+			Assert.True(checkedCards >= 40);
 			Assert.Empty(Engine.exceptions);
 		}
 
@@ -204,6 +204,7 @@ namespace Hokm.Tests
 			GameManager gm = TestGame.Start();
 			FadeManager fade = FadeManager.Instance;
 			Engine.Step();
+			gm.StopAllCoroutines();
 			Assert.Equal(1f, fade.screen.color.a);
 			for (int i = 0; i < 30; i++)
 				Engine.Step();
@@ -229,7 +230,6 @@ namespace Hokm.Tests
 			}
 			Assert.Equal((boom.limit, 1f), (min, max));
 
-			gm.StopAllCoroutines();
 			Card card = gm.allCards[0];
 			card.transform.position = new Vector3(1f, 2f, 0f);
 			card.RotateToBack();

@@ -141,7 +141,7 @@ namespace Hokm.Tests
 			Assert.Same(Ananas.ads[1].image, gm.DownAdsImage.sprite);
 			Assert.Equal("open http://ads.test/banner\n", Hokm.Tests.ConsoleOutput.Of(gm.DownAds.AdClicked));
 			Assert.False(gm.adad.bannerShown);
-			for (int i = 0; i < 50 / Engine.frameTime; i++)
+			for (int i = 0; i < 51 / Engine.frameTime; i++)
 				Engine.Step();
 			Assert.False(gm.DownAdsCanvas.gameObject.activeSelf);
 			Assert.True(gm.adad.bannerShown);
