@@ -94,6 +94,18 @@ namespace Hokm.Tests
 		}
 
 		[Fact]
+		public void ALostGameWithoutALastHandAdGoesToMain()
+		{
+			GameManager gm = TestGame.Start();
+			PlayerPrefs.SetInt("rate", 1);
+			TestGame.PlayUntil(p => p == "turn");
+			gm.team2GameScore = 6;
+			gm.team2Score = 6;
+			Assert.Equal("main", TestGame.PlayUntil(p => p == "lose"));
+			Assert.Equal((0, 7), (gm.team1GameScore, gm.team2GameScore));
+		}
+
+		[Fact]
 		public void CoinVideosInMainGiveCoinsWithAToastUnlessLeftBeforeTheEnd()
 		{
 			LoadMain();
