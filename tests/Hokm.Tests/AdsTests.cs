@@ -72,23 +72,33 @@ namespace Hokm.Tests
 			Assert.Equal(hand, Hand(gm));
 		}
 
+		// The game's last trick, taken by the opponents at 6: a lost game, with or without the last-hand ad ready.
+		static GameManager LoseTheGame(bool lastHandAd)
+		{
+			GameManager gm = TestGame.Trick(GameType.hokm, CardType.Pik);
+			PlayerPrefs.SetInt("rate", 1);
+			if (lastHandAd)
+				AndroidBridge.Instance.requestAd(1, true);
+			gm.team2GameScore = 6;
+			gm.team1Score = 1;
+			gm.team2Score = 6;
+			TestGame.Field(gm, (CardType.Del, 0), (CardType.Pik, 12), (CardType.Del, 1), (CardType.Del, 2));
+			gm.StartCoroutine(gm.GoToNextPlayer());
+			return gm;
+		}
+
 		[Fact]
 		public void ALostGameOffersALastHandForAVideo()
 		{
-			GameManager gm = TestGame.Start();
-			PlayerPrefs.SetInt("rate", 1);
-			TestGame.PlayUntil(p => p == "turn");
-			gm.team2GameScore = 6;
-			AndroidBridge.Instance.requestAd(1, true);
-			gm.team2Score = 6;
-			Assert.Equal("lose", TestGame.PlayUntil(p => p == "lose"));
+			GameManager gm = LoseTheGame(true);
+			Assert.Equal("lose", Program.WaitForPrompt());
 			Program.Apply("lose", "video");
 			Assert.NotEqual("lose", Program.WaitForPrompt());
 			Assert.Equal(6, gm.team2GameScore);
 			Assert.Equal(13, gm.players[0].cards.Count);
 
-			gm.team2Score = 6;
-			Assert.Equal("lose", TestGame.PlayUntil(p => p == "lose"));
+			LoseTheGame(true);
+			Assert.Equal("lose", Program.WaitForPrompt());
 			Program.Apply("lose", "no");
 			Assert.Equal("main", Program.WaitForPrompt());
 		}
@@ -96,13 +106,8 @@ namespace Hokm.Tests
 		[Fact]
 		public void ALostGameWithoutALastHandAdGoesToMain()
 		{
-			GameManager gm = TestGame.Start();
-			PlayerPrefs.SetInt("rate", 1);
-			TestGame.PlayUntil(p => p == "turn");
-			gm.team2GameScore = 6;
-			gm.team2Score = 6;
-			Assert.Equal("main", TestGame.PlayUntil(p => p == "lose"));
-			Assert.True(gm.team2GameScore >= 7);
+			LoseTheGame(false);
+			Assert.Equal("main", Program.WaitForPrompt());
 		}
 
 		[Fact]

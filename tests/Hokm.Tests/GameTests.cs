@@ -8,11 +8,6 @@ namespace Hokm.Tests
 {
 	public class GameTests
 	{
-		static Card Find(GameManager gm, CardType type, int number)
-		{
-			return gm.allCards.First(c => c.type == type && c.number == number);
-		}
-
 		static void RunToEnd(IEnumerator routine)
 		{
 			Coroutine coroutine = GameManager.Instance.StartCoroutine(routine);
@@ -29,27 +24,6 @@ namespace Hokm.Tests
 		{
 			yield return coroutine;
 			done = true;
-		}
-
-		// The scene as the game sets it, with the game's own start stopped, for one trick.
-		static GameManager Trick(GameType gameType, CardType hokm)
-		{
-			GameManager gm = TestGame.Start();
-			Engine.Step();
-			gm.StopAllCoroutines();
-			gm.gameType = gameType;
-			gm.hokm = hokm;
-			return gm;
-		}
-
-		static void Field(GameManager gm, params (CardType type, int number)[] cards)
-		{
-			for (int i = 0; i < cards.Length; i++)
-			{
-				Card card = Find(gm, cards[i].type, cards[i].number);
-				card.player = gm.players[(gm.currentPlayerNumber + i) % 4];
-				gm.fieldCards.Add(card);
-			}
 		}
 
 		[Fact]
@@ -114,26 +88,26 @@ namespace Hokm.Tests
 		[Fact]
 		public void TheTrickGoesToTheTrumpThenToTheLeadSuitInTheGameTypesOrder()
 		{
-			GameManager gm = Trick(GameType.hokm, CardType.Del);
+			GameManager gm = TestGame.Trick(GameType.hokm, CardType.Del);
 			gm.currentPlayerNumber = 1;
-			Field(gm, (CardType.Khaj, 8), (CardType.Khaj, 12), (CardType.Del, 0), (CardType.Pik, 12));
+			TestGame.Field(gm, (CardType.Khaj, 8), (CardType.Khaj, 12), (CardType.Del, 0), (CardType.Pik, 12));
 			RunToEnd(gm.CalculateTurn());
 			Assert.Equal(3, gm.currentPlayerNumber);
 			Assert.Equal((0, 1), (gm.team1Score, gm.team2Score));
 			Assert.Empty(gm.fieldCards);
 
-			Field(gm, (CardType.Khaj, 8), (CardType.Pik, 12), (CardType.Khaj, 11), (CardType.Khaj, 0));
+			TestGame.Field(gm, (CardType.Khaj, 8), (CardType.Pik, 12), (CardType.Khaj, 11), (CardType.Khaj, 0));
 			RunToEnd(gm.CalculateTurn());
 			Assert.Equal(1, gm.currentPlayerNumber);
 
 			gm.gameType = GameType.naras;
 			gm.hokm = CardType.None;
-			Field(gm, (CardType.Khesht, 8), (CardType.Khesht, 12), (CardType.Khesht, 0), (CardType.Del, 0));
+			TestGame.Field(gm, (CardType.Khesht, 8), (CardType.Khesht, 12), (CardType.Khesht, 0), (CardType.Del, 0));
 			RunToEnd(gm.CalculateTurn());
 			Assert.Equal(3, gm.currentPlayerNumber);
 
 			gm.gameType = GameType.taknaras;
-			Field(gm, (CardType.Pik, 11), (CardType.Pik, 0), (CardType.Pik, 12), (CardType.Pik, 10));
+			TestGame.Field(gm, (CardType.Pik, 11), (CardType.Pik, 0), (CardType.Pik, 12), (CardType.Pik, 10));
 			RunToEnd(gm.CalculateTurn());
 			Assert.Equal(1, gm.currentPlayerNumber);
 			Assert.Equal((0, 4), (gm.team1Score, gm.team2Score));
@@ -142,11 +116,11 @@ namespace Hokm.Tests
 		[Fact]
 		public void AKotGivesTwoOrThreeAndTheHakemPasses()
 		{
-			GameManager gm = Trick(GameType.hokm, CardType.Pik);
+			GameManager gm = TestGame.Trick(GameType.hokm, CardType.Pik);
 			gm.team1Score = 6;
 			gm.hokmPlayerNumber = 1;
 			gm.currentPlayerNumber = 0;
-			Field(gm, (CardType.Pik, 12), (CardType.Del, 0), (CardType.Del, 1), (CardType.Del, 2));
+			TestGame.Field(gm, (CardType.Pik, 12), (CardType.Del, 0), (CardType.Del, 1), (CardType.Del, 2));
 			RunToEnd(gm.CalculateTurn());
 			Assert.True(gm.isGameFinished);
 			Assert.Equal(3, gm.team1GameScore);
@@ -156,7 +130,7 @@ namespace Hokm.Tests
 			gm.team2Score = 6;
 			gm.hokmPlayerNumber = 3;
 			gm.currentPlayerNumber = 1;
-			Field(gm, (CardType.Pik, 11), (CardType.Del, 3), (CardType.Del, 4), (CardType.Del, 5));
+			TestGame.Field(gm, (CardType.Pik, 11), (CardType.Del, 3), (CardType.Del, 4), (CardType.Del, 5));
 			RunToEnd(gm.CalculateTurn());
 			Assert.Equal(2, gm.team2GameScore);
 			Assert.Equal(3, gm.hokmPlayerNumber);

@@ -27,6 +27,28 @@ namespace Hokm.Tests
 			return GameManager.Instance;
 		}
 
+		// The scene as the game sets it, with the game's own start stopped, for one trick.
+		public static GameManager Trick(GameType gameType, CardType hokm)
+		{
+			GameManager gm = Start();
+			Engine.Step();
+			gm.StopAllCoroutines();
+			gm.gameType = gameType;
+			gm.hokm = hokm;
+			return gm;
+		}
+
+		// Puts the cards on the field, played in turn from the current player on.
+		public static void Field(GameManager gm, params (CardType type, int number)[] cards)
+		{
+			for (int i = 0; i < cards.Length; i++)
+			{
+				Card card = gm.allCards.First(c => c.type == cards[i].type && c.number == cards[i].number);
+				card.player = gm.players[(gm.currentPlayerNumber + i) % 4];
+				gm.fieldCards.Add(card);
+			}
+		}
+
 		// Answers prompts (trump 0, a legal card, the given answers for the rest) until stop says so.
 		public static string PlayUntil(Func<string, bool> stop, string rate = "skip", string lose = "no")
 		{
