@@ -15,6 +15,7 @@ namespace Hokm.Example
 		static CardType shownHokm = CardType.None;
 		static GameType shownGameType = GameType.none;
 		static string shownToast;
+		static Player shownHakem;
 
 		public static void Main(string[] args)
 		{
@@ -147,8 +148,11 @@ namespace Hokm.Example
 			shownTricks = tricks;
 			int games = gm.team1GameScore + gm.team2GameScore;
 			if (games > shownGames)
-				Console.WriteLine("Hand over. Game: you " + gm.team1GameScore + ", them " + gm.team2GameScore + ". Hakem now " + Name(gm.hokmPlayerNumber));
+				Console.WriteLine("Hand over. Game: you " + gm.team1GameScore + ", them " + gm.team2GameScore);
 			shownGames = games;
+			if (gm.hokmPlayer != null && gm.hokmPlayer != shownHakem)
+				Console.WriteLine("Hakem: " + Name(gm.hokmPlayerNumber));
+			shownHakem = gm.hokmPlayer;
 			string toast = ToastManager.Instance.panel.activeSelf ? ToastManager.Instance.text.text : null;
 			if (toast != null && toast != shownToast)
 				Console.WriteLine("Toast: " + toast);

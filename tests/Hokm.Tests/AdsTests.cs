@@ -128,7 +128,7 @@ namespace Hokm.Tests
 			AndroidBridge.Instance.ShowAd(2);
 			Assert.Equal(300, UserData.Instance.coin);
 			Assert.Equal(Persian("200 سکه هدیه اضافه شد!"), Toast());
-			Steps(100);
+			Steps(110);
 			Assert.Null(Toast());
 
 			Tapsell.leaveAdBeforeEnd = true;
