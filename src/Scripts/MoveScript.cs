@@ -10,9 +10,9 @@ public class MoveScript : MonoBehaviour
 		float firstRotation = transform.eulerAngles.z;
 		Vector3 _v;
 
-		for (float time = 0.0f; time < moveTime; time += Time.deltaTime)
+		for (float time = 0.0f; ; time += Time.deltaTime)
 		{
-			float part = time / moveTime;
+			float part = moveTime > 0.0f ? System.Math.Min(time / moveTime, 1.0f) : 1.0f;
 			transform.position = firstPosition + part * (_endPosition - firstPosition);
 			_v = transform.localScale;
 			_v.x = firstScale + part * (scale - firstScale);
@@ -21,16 +21,9 @@ public class MoveScript : MonoBehaviour
 			_v = transform.eulerAngles;
 			_v.z = firstRotation + part * (endRotation - firstRotation);
 			transform.eulerAngles = _v;
+			if (part >= 1.0f)
+				yield break;
 			yield return null;
 		}
-
-		transform.position = _endPosition;
-		_v = transform.localScale;
-		_v.x = scale;
-		_v.y = scale;
-		transform.localScale = _v;
-		_v = transform.eulerAngles;
-		_v.z = endRotation;
-		transform.eulerAngles = _v;
 	}
 }

@@ -199,17 +199,20 @@ namespace UnityEngine
 				coroutine.done = true;
 		}
 
+		// Awake, Start and Update of each script type, looked up once.
+		static readonly Dictionary<(Type, string), MethodInfo> messageMethods = new Dictionary<(Type, string), MethodInfo>();
+
 		static void Invoke(MonoBehaviour behaviour, string methodName)
 		{
-			for (Type type = behaviour.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+			MethodInfo method;
+			if (!messageMethods.TryGetValue((behaviour.GetType(), methodName), out method))
 			{
-				MethodInfo method = type.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-				if (method != null)
-				{
-					Invoke(behaviour, method);
-					return;
-				}
+				for (Type type = behaviour.GetType(); method == null && type != typeof(MonoBehaviour); type = type.BaseType)
+					method = type.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+				messageMethods[(behaviour.GetType(), methodName)] = method;
 			}
+			if (method != null)
+				Invoke(behaviour, method);
 		}
 
 		internal static void Invoke(object target, MethodInfo method, params object[] args)
