@@ -130,6 +130,7 @@ namespace Hokm.Tests
 			Assert.Equal(Persian("200 سکه هدیه اضافه شد!"), Toast());
 			Steps(110);
 			Assert.Null(Toast());
+			Assert.Equal("300", main.coinText.text);
 
 			Tapsell.leaveAdBeforeEnd = true;
 			AndroidBridge.Instance.ShowAd(0);
@@ -166,6 +167,8 @@ namespace Hokm.Tests
 				bridge.PurhcaseSucceed(skus[i] + ",purchase-data");
 				Assert.Equal(before + coins[i], UserData.Instance.coin);
 			}
+			Steps(1);
+			Assert.Equal("182000", MainManager.Instance.coinText.text);
 			bridge.PurhcaseSucceed(skus[4] + ",purchase-data");
 			Assert.Equal((false, false), (UserData.Instance.hasAdd, UserData.Instance.isFull));
 			bridge.PurhcaseSucceed(skus[5] + ",purchase-data");

@@ -19,6 +19,11 @@ public class MainManager : MonoBehaviour {
         StartCoroutine(HandleVideoAd2());
     }
 
+    // The coins change by videos and purchases: the text follows them.
+    void Update () {
+        SetScreen();
+    }
+
     public void SetScreen () {
         if(UserData.Instance.isFull) {
             coinText.text = "-";
