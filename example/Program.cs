@@ -14,8 +14,9 @@ namespace Hokm.Example
 		static int shownField, shownTricks, shownGames;
 		static CardType shownHokm = CardType.None;
 		static GameType shownGameType = GameType.none;
-		static string shownToast;
+		static string shownToast, shownAd;
 		static Player shownHakem;
+		static bool resuming;
 
 		public static void Main(string[] args)
 		{
@@ -47,6 +48,8 @@ namespace Hokm.Example
 		{
 			Scenes.Start(difficulty, saras, fast);
 			Engine.LoadNow("Game");
+			shownField = 0;
+			resuming = Scenes.dataBase.HasResume();
 		}
 
 		// Runs frames until the game waits for the player; the prompt's kind, or null if it never does.
@@ -95,6 +98,8 @@ namespace Hokm.Example
 			bool isNumber = int.TryParse(input, out number);
 			if (input == "esc")
 				Engine.PressKey(KeyCode.Escape);
+			else if (input == "ad" && gm.DownAdsCanvas.gameObject.activeSelf)
+				Engine.Post(gm.DownAds.AdClicked);
 			else if (prompt == "trump" && isNumber && number >= 0 && number < (gm.hokmPanelWithSaras.activeSelf ? 7 : 4))
 				Engine.Post(() => gm.HokmButton(number));
 			else if (prompt == "trump" && input == "video" && gm.videoButton.activeSelf)
@@ -127,10 +132,20 @@ namespace Hokm.Example
 			return GameManager.Instance.names[player].text;
 		}
 
-		// Prints what happened since the last frame: cards played, trump, tricks and hands won, toasts.
+		// Prints what happened since the last frame: cards played, trump, tricks and hands won, toasts, the ad at the bottom.
 		static void Watch()
 		{
 			GameManager gm = GameManager.Instance;
+			if (resuming)
+			{
+				// A resumed game's trump, hakem, tricks and hands were shown before it was left; its field is shown again.
+				shownHokm = gm.hokm;
+				shownGameType = gm.gameType;
+				shownTricks = gm.team1Score + gm.team2Score;
+				shownGames = gm.team1GameScore + gm.team2GameScore;
+				shownHakem = gm.hokmPlayer;
+				resuming = gm.hokmPlayer == null;
+			}
 			if (gm.hokm != shownHokm || gm.gameType != shownGameType)
 			{
 				shownHokm = gm.hokm;
@@ -157,6 +172,10 @@ namespace Hokm.Example
 			if (toast != null && toast != shownToast)
 				Console.WriteLine("Toast: " + toast);
 			shownToast = toast;
+			string ad = gm.DownAdsCanvas.gameObject.activeSelf ? Ananas.ads[gm.DownAds.currentAd].link : gm.adad.bannerShown ? "banner" : null;
+			if (ad != shownAd)
+				Console.WriteLine("Ad: " + (ad ?? "none"));
+			shownAd = ad;
 		}
 
 		static void Describe(string prompt)

@@ -8,6 +8,7 @@ namespace Hokm.Example
 	public static class Scenes
 	{
 		public static CardSlot cardSlot;
+		public static DataBaseHandler dataBase;
 
 		static readonly string[] allnames = { "علی", "رضا", "مریم", "سارا", "حسین", "زهرا", "محمد", "نازنین" };
 
@@ -132,7 +133,7 @@ namespace Hokm.Example
 			FadeManager fade = Make<FadeManager>("FadeManager");
 			fade.screen = Make<Image>("FadeScreen");
 
-			DataBaseHandler db = Make<DataBaseHandler>("DataBaseHandler");
+			DataBaseHandler db = dataBase = Make<DataBaseHandler>("DataBaseHandler");
 			db.hasResumeString = "hasResume";
 			db.playerHandCardsString = new[] { "hand0", "hand1", "hand2", "hand3" };
 			db.playerWinCardsString = new[] { "win0", "win1" };

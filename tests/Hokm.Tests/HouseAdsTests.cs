@@ -139,7 +139,9 @@ namespace Hokm.Tests
 			TestGame.PlayUntil(p => p == "turn");
 			StepUntil(() => gm.DownAdsCanvas.gameObject.activeSelf);
 			Assert.Same(Ananas.ads[1].image, gm.DownAdsImage.sprite);
-			Assert.Equal("open http://ads.test/banner\n", Hokm.Tests.ConsoleOutput.Of(gm.DownAds.AdClicked));
+			Assert.Equal("Ad: http://ads.test/banner\n", Hokm.Tests.ConsoleOutput.Of(() => Hokm.Example.Program.WaitForPrompt()));
+			Assert.True(Hokm.Example.Program.Apply("turn", "ad"));
+			Assert.Equal("open http://ads.test/banner\n", Hokm.Tests.ConsoleOutput.Of(Engine.Step));
 			Assert.False(gm.adad.bannerShown);
 			for (int i = 0; i < 51 / Engine.frameTime; i++)
 				Engine.Step();

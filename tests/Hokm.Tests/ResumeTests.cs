@@ -1,4 +1,5 @@
 using System.Linq;
+using Hokm.Example;
 using Xunit;
 
 namespace Hokm.Tests
@@ -40,6 +41,26 @@ namespace Hokm.Tests
 			Assert.Equal("turn", TestGame.PlayUntil(p => true));
 			Assert.Equal(0, gm.currentPlayerNumber);
 			Assert.Empty(gm.fieldCards);
+		}
+
+		[Fact]
+		public void ANarasHandLeftInTheMiddleComesBackAsNarasWithOnlyItsFieldShown()
+		{
+			GameManager gm;
+			do
+				gm = TestGame.Start(saras: true);
+			while (TestGame.PlayUntil(p => p == "trump" || p == "turn") != "trump");
+			Assert.True(Program.Apply("trump", "5"));
+			TestGame.PlayUntil(p => p == "turn" && gm.fieldCards.Count >= 1 && gm.team1Score + gm.team2Score >= 1);
+
+			gm = TestGame.Restart(saras: true);
+			string shown = ConsoleOutput.Of(() => Assert.Equal("turn", TestGame.PlayUntil(p => true)));
+			Assert.Equal((GameType.naras, CardType.None), (gm.gameType, gm.hokm));
+			Assert.Equal(gm.fieldCards.Select(c => gm.names[c.player.id].text + " plays " + Program.CardName(c)), shown.Split('\n').Where(l => !l.StartsWith("Ad: ") && l != ""));
+
+			TestGame.PlayUntil(p => p == "turn" && gm.rafte.Count == 4);
+			Card lowest = gm.rafte.Where(c => c.type == gm.rafte[0].type).OrderBy(c => c.number).First();
+			Assert.Equal(lowest.player.id, gm.fieldCards.Count > 0 ? gm.fieldCards[0].player.id : 0);
 		}
 	}
 }

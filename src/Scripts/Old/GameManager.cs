@@ -268,10 +268,12 @@ public class GameManager : MonoBehaviour
       yield return new WaitForSeconds(1);
       player1CardPositionsParent.position = firstPlayerPlacePositionForHokm[0].transform.position;
       hokm = DataBaseHandler.Instance.GetHokm();
+      int savedHokm = PlayerPrefs.GetInt(DataBaseHandler.Instance.hokmString, 0);
+      gameType = savedHokm < 4 ? GameType.hokm : savedHokm == 4 ? GameType.saras : savedHokm == 5 ? GameType.naras : GameType.taknaras;
       hokmPlayer = players[DataBaseHandler.Instance.GetHokmPlayer()];
       hokmPlayerNumber = DataBaseHandler.Instance.GetHokmPlayer();
 
-      StartCoroutine(SelectHokmAnimation((int)hokm, 0));
+      StartCoroutine(SelectHokmAnimation(savedHokm, 0));
 
 
       for (int i = 0; i < tajs.Length; i++)
