@@ -48,13 +48,15 @@ public class TextManager : MonoBehaviour
 			
 			
 			index = _result.IndexOf(" ");
-			index2 = (index2+ index);
+			int wordLength = (index == -1) ? _result.Length : index;
+			// the line's width with this word and the space after it
+			index2 = (index2 + wordLength + 1);
 
 			if (_result.Length == 0)  {
 				break;
 			}
 
-			if (index2 >= _lineLimit && index < _lineLimit)  {
+			if (index2 > _lineLimit + 1 && wordLength <= _lineLimit)  {
 				index2 = 0;
 				_temp += "\n";
 			}  else  {

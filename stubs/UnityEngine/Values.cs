@@ -64,7 +64,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get { return Engine.frameTime; } }
-		public static float fixedDeltaTime { get { return Engine.frameTime; } }
 		public static float time { get { return Engine.frame * Engine.frameTime; } }
 	}
 

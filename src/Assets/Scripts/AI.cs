@@ -680,7 +680,7 @@ public class AI {
                                 return findweakestindex(cardList[0].type);
                             } else {
                                 Debug.Log("Here");
-                                return findweakestindex(cardList[0].type);
+                                return findstrongestindex(cardList[0].type, player);
                             }
                         }
                     } else {

@@ -180,10 +180,10 @@ public class GameManager : MonoBehaviour
     int rand1, rand2;
     Card temp;
 
-    for (int i = 0; i < 100; i++)
+    for (int i = 51; i > 0; i--)
     {
-      rand1 = Random.Range(0, 52);
-      rand2 = Random.Range(0, 52);
+      rand1 = i;
+      rand2 = Random.Range(0, i + 1);
 
       if (rand1 != rand2)
       {

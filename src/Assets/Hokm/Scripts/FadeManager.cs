@@ -80,7 +80,7 @@ public class FadeManager : MonoBehaviour
 			}
 			
             Color color = screen.color;
-            color.a -= Time.fixedDeltaTime / fadeTime;
+            color.a -= Time.deltaTime / fadeTime;
             screen.color = color;
             if (color.a < 0f)
             {

@@ -133,8 +133,9 @@ public class Ananas : MonoBehaviour {
 					}
 					
 					if(con.error==null) {
-						File.WriteAllBytes(Application.persistentDataPath + "/ananas-data-" + token, con.texture.EncodeToPNG());
-						Sprite sprpanel = Sprite.Create(con.texture, new Rect(0, 0, con.texture.width, con.texture.height), Vector2.zero);
+						Texture2D texture = con.texture;
+						File.WriteAllBytes(Application.persistentDataPath + "/ananas-data-" + token, texture.EncodeToPNG());
+						Sprite sprpanel = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
 						
 						AnanasAd newad = new AnanasAd();
 						newad.link = link;
@@ -263,6 +264,8 @@ public class Ananas : MonoBehaviour {
 				}
 			}
 			else if(!oldversion) {
+				ads.Clear();
+				fullscreenads.Clear();
 				gusht = File.ReadAllText(Application.persistentDataPath + "/ananas");
 			}
 			print(gusht);

@@ -248,7 +248,7 @@ public class AndroidBridge : MonoBehaviour {
     public void SendAPK(string package) {
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
                 ajc.CallStatic ("SendAPK", package);
             }
         }
@@ -257,7 +257,7 @@ public class AndroidBridge : MonoBehaviour {
     public void Rate(string link) {
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
                 ajc.CallStatic ("Rate", link);
             }
         }
@@ -266,7 +266,7 @@ public class AndroidBridge : MonoBehaviour {
     public void ShowToast(string str) {
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
                 ajc.CallStatic ("ShowToast", str);
             }
         }
@@ -275,7 +275,7 @@ public class AndroidBridge : MonoBehaviour {
     public void SendEmail(string to, string subject, string text) {
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
                 ajc.CallStatic ("SendEmail", to, subject, text);
             }
         }
@@ -284,7 +284,7 @@ public class AndroidBridge : MonoBehaviour {
     public void ResetTimer () { 
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
                 ajc.CallStatic ("ResetTimer");
             }
         }
@@ -293,7 +293,7 @@ public class AndroidBridge : MonoBehaviour {
     public void GetTimer () { 
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
                 ajc.CallStatic ("GetTimer");
             }
         }
@@ -302,7 +302,7 @@ public class AndroidBridge : MonoBehaviour {
     public void StartTimerService () { 
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
                 ajc.CallStatic ("StartTimerService");
             }
         }
@@ -311,7 +311,7 @@ public class AndroidBridge : MonoBehaviour {
     public void StopTimerService () { 
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
                 ajc.CallStatic ("StopTimerService");
             }
         }
@@ -320,7 +320,7 @@ public class AndroidBridge : MonoBehaviour {
     public void SetAlarm (int id, string title, string body, int sec) { 
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
                 ajc.CallStatic ("SetAlarm", id, title, body, sec);
             }
         }
@@ -329,7 +329,7 @@ public class AndroidBridge : MonoBehaviour {
     public void CancelAlarm (int id) { 
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.mtz.nativecode.AndroidNative");
                 ajc.CallStatic ("CancenlAlarm", id);
             }
         }
@@ -338,7 +338,7 @@ public class AndroidBridge : MonoBehaviour {
     public void SucceedLastPurchase () {
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.bazaar.purchase.BuyActivity");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.bazaar.purchase.BuyActivity");
                 ajc.CallStatic ("OpenActivityForPurchase", UserData.Instance.lastSku,AndroidBridge.Instance.base64, true, true, true);
             }
         }
@@ -349,7 +349,7 @@ public class AndroidBridge : MonoBehaviour {
         UserData.Instance.lastSku = sku;
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.bazaar.purchase.BuyActivity");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.bazaar.purchase.BuyActivity");
                 ajc.CallStatic ("OpenActivityForPurchase", sku, base64, true, isConsumable, false);
             }
         }
@@ -359,7 +359,7 @@ public class AndroidBridge : MonoBehaviour {
         UserData.Instance.lastSku = sku;
         using (AndroidJavaClass jc  = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                AndroidJavaClass ajc = new AndroidJavaClass ("com.bazaar.purchase.BuyActivity");
+                using AndroidJavaClass ajc = new AndroidJavaClass ("com.bazaar.purchase.BuyActivity");
                 ajc.CallStatic ("OpenActivityForPurchase", sku, base64, true, true, false);
             }
         }
