@@ -14,15 +14,15 @@ public class AI {
     }
 
     public int findstrongestindex(CardType type, Player p) {
-        int num = -1;
-        int num2 = -1;
+        int strongestNumber = -1;
+        int strongestIndex = -1;
         for (int i = 0; i < p.cards.Count; i++) {
-            if (p.cards[i].type == type && p.cards[i].getNumber() > num) {
-                num = p.cards[i].getNumber();
-                num2 = i;
+            if (p.cards[i].type == type && p.cards[i].getNumber() > strongestNumber) {
+                strongestNumber = p.cards[i].getNumber();
+                strongestIndex = i;
             }
         }
-        return num2;
+        return strongestIndex;
     }
     public int findweakeststrongindex(CardType type, Player p, Card n) {
         Card card = new Card();
@@ -81,40 +81,40 @@ public class AI {
         return result;
     }
     public int findweakestindex(CardType type, Player p) {
-        int num = 14;
-        int num2 = -1;
+        int weakestNumber = 14;
+        int weakestIndex = -1;
         for (int i = 0; i < p.cards.Count; i++) {
-            if (p.cards[i].type == type && p.cards[i].getNumber() < num) {
-                num = p.cards[i].getNumber();
-                num2 = i;
+            if (p.cards[i].type == type && p.cards[i].getNumber() < weakestNumber) {
+                weakestNumber = p.cards[i].getNumber();
+                weakestIndex = i;
             }
         }
-        return num2;
+        return weakestIndex;
     }
     public int findweakestindex(CardType type) {
-        int num = 14;
-        int num2 = -1;
+        int weakestNumber = 14;
+        int weakestIndex = -1;
         for (int i = 0; i < player.cards.Count; i++) {
-            if (player.cards[i].type == type && player.cards[i].getNumber() < num) {
-                num = player.cards[i].getNumber();
-                num2 = i;
+            if (player.cards[i].type == type && player.cards[i].getNumber() < weakestNumber) {
+                weakestNumber = player.cards[i].getNumber();
+                weakestIndex = i;
             }
         }
-        return num2;
+        return weakestIndex;
     }
 
     public int findweakestcardstart() {
         CardType type = CardType.None;
-        int[] arr = player.numOfTypes();
-        int num = 0;
+        int[] typeCounts = player.numOfTypes();
+        int fewestCount = 0;
         for (int i = 0; i < 4; i++) {
             if (!opponents[0].nadare[i] && !opponents[1].nadare[i] && GameManager.Instance.hokm != (CardType)i) {
-                if (arr[i] != 0 && num == 0) {
-                    num = arr[i];
+                if (typeCounts[i] != 0 && fewestCount == 0) {
+                    fewestCount = typeCounts[i];
                     type = (CardType)i;
                 }
-                else if (arr[i] != 0 && num > arr[i]) {
-                    num = arr[i];
+                else if (typeCounts[i] != 0 && fewestCount > typeCounts[i]) {
+                    fewestCount = typeCounts[i];
                     type = (CardType)i;
                 }
             }
@@ -122,12 +122,12 @@ public class AI {
         if (type == CardType.None) {
             for (int i = 0; i < 4; i++) {
                 if (GameManager.Instance.hokm != (CardType)i) {
-                    if (arr[i] != 0 && num == 0) {
-                        num = arr[i];
+                    if (typeCounts[i] != 0 && fewestCount == 0) {
+                        fewestCount = typeCounts[i];
                         type = (CardType)i;
                     }
-                    else if (arr[i] != 0 && num > arr[i]) {
-                        num = arr[i];
+                    else if (typeCounts[i] != 0 && fewestCount > typeCounts[i]) {
+                        fewestCount = typeCounts[i];
                         type = (CardType)i;
                     }
                 }
@@ -136,23 +136,23 @@ public class AI {
         if (type == CardType.None) {
             type = GameManager.Instance.hokm;
         }
-        int num2 = 14;
+        int weakestNumber = 14;
         int result = -1;
         for (int i = 0; i < player.cards.Count; i++) {
-            if (player.cards[i].type == type && player.cards[i].getNumber() < num2) {
-                num2 = player.cards[i].getNumber();
+            if (player.cards[i].type == type && player.cards[i].getNumber() < weakestNumber) {
+                weakestNumber = player.cards[i].getNumber();
                 result = i;
             }
         }
-        if (num2 > 9 || arr[(int)GameManager.Instance.hokm] == 0) {
+        if (weakestNumber > 9 || typeCounts[(int)GameManager.Instance.hokm] == 0) {
             result = -1;
-            num2 = 14;
+            weakestNumber = 14;
         }
 
         if (result == -1) {
             for (int i = 0; i < player.cards.Count; i++) {
-                if (player.cards[i].type != GameManager.Instance.hokm && player.cards[i].getNumber() < num2) {
-                    num2 = player.cards[i].getNumber();
+                if (player.cards[i].type != GameManager.Instance.hokm && player.cards[i].getNumber() < weakestNumber) {
+                    weakestNumber = player.cards[i].getNumber();
                     result = i;
                 }
             }
@@ -160,8 +160,8 @@ public class AI {
 
         if (result == -1) {
             for (int i = 0; i < player.cards.Count; i++) {
-                if (player.cards[i].getNumber() < num2) {
-                    num2 = player.cards[i].getNumber();
+                if (player.cards[i].getNumber() < weakestNumber) {
+                    weakestNumber = player.cards[i].getNumber();
                     result = i;
                 }
             }
@@ -171,16 +171,16 @@ public class AI {
 
     public int findweakestcard() {
         CardType type = CardType.None;
-        int[] arr = player.numOfTypes();
-        int num = 0;
+        int[] typeCounts = player.numOfTypes();
+        int fewestCount = 0;
         for (int i = 0; i < 4; i++) {
             if (GameManager.Instance.hokm != (CardType)i) {
-                if (arr[i] != 0 && num == 0) {
-                    num = arr[i];
+                if (typeCounts[i] != 0 && fewestCount == 0) {
+                    fewestCount = typeCounts[i];
                     type = (CardType)i;
                 }
-                else if (arr[i] != 0 && num > arr[i]) {
-                    num = arr[i];
+                else if (typeCounts[i] != 0 && fewestCount > typeCounts[i]) {
+                    fewestCount = typeCounts[i];
                     type = (CardType)i;
                 }
             }
@@ -188,23 +188,23 @@ public class AI {
         if (type == CardType.None) {
             type = GameManager.Instance.hokm;
         }
-        int num2 = 14;
+        int weakestNumber = 14;
         int result = -1;
         for (int i = 0; i < player.cards.Count; i++) {
-            if (player.cards[i].type == type && player.cards[i].getNumber() < num2) {
-                num2 = player.cards[i].getNumber();
+            if (player.cards[i].type == type && player.cards[i].getNumber() < weakestNumber) {
+                weakestNumber = player.cards[i].getNumber();
                 result = i;
             }
         }
-        if (num2 > 9 || arr[(int)GameManager.Instance.hokm] == 0) {
+        if (weakestNumber > 9 || typeCounts[(int)GameManager.Instance.hokm] == 0) {
             result = -1;
-            num2 = 14;
+            weakestNumber = 14;
         }
 
         if (result == -1) {
             for (int i = 0; i < player.cards.Count; i++) {
-                if (player.cards[i].type != GameManager.Instance.hokm && player.cards[i].getNumber() < num2) {
-                    num2 = player.cards[i].getNumber();
+                if (player.cards[i].type != GameManager.Instance.hokm && player.cards[i].getNumber() < weakestNumber) {
+                    weakestNumber = player.cards[i].getNumber();
                     result = i;
                 }
             }
@@ -212,8 +212,8 @@ public class AI {
 
         if (result == -1) {
             for (int i = 0; i < player.cards.Count; i++) {
-                if (player.cards[i].getNumber() < num2) {
-                    num2 = player.cards[i].getNumber();
+                if (player.cards[i].getNumber() < weakestNumber) {
+                    weakestNumber = player.cards[i].getNumber();
                     result = i;
                 }
             }
@@ -375,19 +375,19 @@ public class AI {
                     WeIsUp = true;
                 }
                 if (WeIsUp) {
-                    int FriendsWeakestIndex = findstrongestindex(cardList[0].type, friend);
-                    int myWeakestIndex = findstrongestindex(cardList[0].type, player);
-                    if (myWeakestIndex != -1 && player.cards[myWeakestIndex].bigger(GameManager.Instance.findStrongestFieldCard()) == false) {
-                        myWeakestIndex = findweakestindex(cardList[0].type, player);
+                    int FriendsStrongestIndex = findstrongestindex(cardList[0].type, friend);
+                    int myBestIndex = findstrongestindex(cardList[0].type, player);
+                    if (myBestIndex != -1 && player.cards[myBestIndex].bigger(GameManager.Instance.findStrongestFieldCard()) == false) {
+                        myBestIndex = findweakestindex(cardList[0].type, player);
                     }
                     if (isFourCards) {
                         if (GameManager.Instance.fieldCards.Count == 3) {
                             Debug.Log("Here");
                             return findweakeststrongindex(cardList[0].type, player, GameManager.Instance.findStrongestFieldCard());
                         } else {
-                            if (myWeakestIndex != -1) {
+                            if (myBestIndex != -1) {
                                 Debug.Log("Here");
-                                return myWeakestIndex;
+                                return myBestIndex;
                             } else {
                                 Debug.Log("Here");
                                 return findweakestcard();
@@ -396,12 +396,12 @@ public class AI {
                     }
 
                     //friend is up 
-                    if (FriendsWeakestIndex != -1) {
-                        if (friend.cards[FriendsWeakestIndex].getNumber() == GameManager.Instance.maxOfCards[(int)cardList[0].type]) {
+                    if (FriendsStrongestIndex != -1) {
+                        if (friend.cards[FriendsStrongestIndex].getNumber() == GameManager.Instance.maxOfCards[(int)cardList[0].type]) {
                             Debug.Log("Here");
                             return findweakestindex(cardList[0].type);
                         } else {
-                            if (myWeakestIndex == -1 || player.cards[myWeakestIndex].getNumber() < friend.cards[FriendsWeakestIndex].getNumber()) {
+                            if (myBestIndex == -1 || player.cards[myBestIndex].getNumber() < friend.cards[FriendsStrongestIndex].getNumber()) {
                                 Debug.Log("Here");
                                 return findweakestindex(cardList[0].type);
                             } else {
@@ -415,18 +415,18 @@ public class AI {
                                 Debug.Log("Here");
                                 return findweakestindex(cardList[0].type, player);
                             } else {
-                                if (myWeakestIndex != -1) {
+                                if (myBestIndex != -1) {
                                     Debug.Log("Here");
-                                    return myWeakestIndex;
+                                    return myBestIndex;
                                 } else {
                                     Debug.Log("Here");
                                     return findweakestcard();
                                 }
                             }
                         } else {
-                            if (myWeakestIndex != -1) {
+                            if (myBestIndex != -1) {
                                 Debug.Log("Here");
-                                return myWeakestIndex;
+                                return myBestIndex;
                             } else {
                                 Debug.Log("Here");
                                 return findweakestcard();
@@ -518,11 +518,11 @@ public class AI {
                     }
                 }
                 int strongestNon = -1;
-                int towntown = 14;
+                int fewestGone = 14;
                 for (int i = 0; i < cardsOtherHokm.Count; i++) {
-                    if (cardsOtherHokm[i].getNumber() == GameManager.Instance.maxOfCards[(int)cardsOtherHokm[i].type] && towntown >= GameManager.Instance.typesGone[(int)cardsOtherHokm[i].type]) {
+                    if (cardsOtherHokm[i].getNumber() == GameManager.Instance.maxOfCards[(int)cardsOtherHokm[i].type] && fewestGone >= GameManager.Instance.typesGone[(int)cardsOtherHokm[i].type]) {
                         strongestNon = player.cards.IndexOf(cardsOtherHokm[i]);
-                        towntown = GameManager.Instance.typesGone[(int)cardsOtherHokm[i].type];
+                        fewestGone = GameManager.Instance.typesGone[(int)cardsOtherHokm[i].type];
                     }
                 }
 
@@ -629,26 +629,26 @@ public class AI {
                     WeIsUp = true;
                 }
                 if (WeIsUp) {
-                    int FriendsWeakestIndex = findstrongestindex(cardList[0].type, friend);
-                    int myWeakestIndex = findstrongestindex(cardList[0].type, player);
-                    if (myWeakestIndex != -1 && player.cards[myWeakestIndex].bigger(GameManager.Instance.findStrongestFieldCard()) == false) {
-                        myWeakestIndex = findweakestindex(cardList[0].type, player);
+                    int FriendsStrongestIndex = findstrongestindex(cardList[0].type, friend);
+                    int myBestIndex = findstrongestindex(cardList[0].type, player);
+                    if (myBestIndex != -1 && player.cards[myBestIndex].bigger(GameManager.Instance.findStrongestFieldCard()) == false) {
+                        myBestIndex = findweakestindex(cardList[0].type, player);
                     }
                     if (isFourCards) {
                         if (GameManager.Instance.fieldCards.Count == 3) {
                             Debug.Log("Here");
                             return findweakeststrongindex(cardList[0].type, player, GameManager.Instance.findStrongestFieldCard());
                         } else {
-                            if (myWeakestIndex != -1) {
+                            if (myBestIndex != -1) {
                                 if (GameManager.Instance.fieldCards.Count == 2) {
                                     int indexOp0 = findweakeststrongindex2(cardList[0].type, opponents[0], GameManager.Instance.fieldCards[0]);
                                     int indexOp1 = findweakeststrongindex2(cardList[0].type, opponents[1], GameManager.Instance.fieldCards[0]);
                                     if ((indexOp0 != -1 && opponents[0].cards[indexOp0].getNumber() < GameManager.Instance.fieldCards[0].getNumber()) || indexOp0 == -1) {
                                         if ((indexOp1 != -1 && opponents[1].cards[indexOp1].getNumber() < GameManager.Instance.fieldCards[0].getNumber()) || indexOp1 == -1) {
-                                            myWeakestIndex = findweakestindex(cardList[0].type, player);
-                                            if (myWeakestIndex != -1) {
+                                            myBestIndex = findweakestindex(cardList[0].type, player);
+                                            if (myBestIndex != -1) {
                                                 Debug.Log("Here");
-                                                return myWeakestIndex;
+                                                return myBestIndex;
                                             } else {
                                                 Debug.Log("Here");
                                                 return findweakestcard();
@@ -657,7 +657,7 @@ public class AI {
                                     }
                                 }
                                 Debug.Log("Here");
-                                return myWeakestIndex;
+                                return myBestIndex;
                             } else {
                                 Debug.Log("Here");
                                 return findweakestcard();
@@ -666,16 +666,16 @@ public class AI {
                     }
 
                     //friend is up 
-                    if (FriendsWeakestIndex != -1) {
-                        if (myWeakestIndex != -1 && player.cards[myWeakestIndex].getNumber() == GameManager.Instance.maxOfCards[(int)player.cards[myWeakestIndex].type] && !opponents[0].nadare[(int)player.cards[myWeakestIndex].type]) {
+                    if (FriendsStrongestIndex != -1) {
+                        if (myBestIndex != -1 && player.cards[myBestIndex].getNumber() == GameManager.Instance.maxOfCards[(int)player.cards[myBestIndex].type] && !opponents[0].nadare[(int)player.cards[myBestIndex].type]) {
                             Debug.Log("Here");
-                            return myWeakestIndex;
+                            return myBestIndex;
                         }
-                        if (friend.cards[FriendsWeakestIndex].getNumber() == GameManager.Instance.maxOfCards[(int)cardList[0].type]) {
+                        if (friend.cards[FriendsStrongestIndex].getNumber() == GameManager.Instance.maxOfCards[(int)cardList[0].type]) {
                             Debug.Log("Here");
                             return findweakestindex(cardList[0].type);
                         } else {
-                            if (myWeakestIndex == -1 || player.cards[myWeakestIndex].getNumber() < friend.cards[FriendsWeakestIndex].getNumber()) {
+                            if (myBestIndex == -1 || player.cards[myBestIndex].getNumber() < friend.cards[FriendsStrongestIndex].getNumber()) {
                                 Debug.Log("Here");
                                 return findweakestindex(cardList[0].type);
                             } else {
@@ -693,18 +693,18 @@ public class AI {
                                 Debug.Log("Here");
                                 return findweakestindex(cardList[0].type, player);
                             } else {
-                                if (myWeakestIndex != -1) {
+                                if (myBestIndex != -1) {
                                     Debug.Log("Here");
-                                    return myWeakestIndex;
+                                    return myBestIndex;
                                 } else {
                                     Debug.Log("Here");
                                     return findweakestcard();
                                 }
                             }
                         } else {
-                            if (myWeakestIndex != -1) {
+                            if (myBestIndex != -1) {
                                 Debug.Log("Here");
-                                return myWeakestIndex;
+                                return myBestIndex;
                             } else {
                                 Debug.Log("Here");
                                 return findweakestcard();
@@ -745,11 +745,11 @@ public class AI {
                                     return findweakestcard();
                                 }
 
-                                Card fff = GameManager.Instance.findStrongestFieldCard();
-                                if (fff.type != GameManager.Instance.hokm) {
+                                Card strongestFieldCard = GameManager.Instance.findStrongestFieldCard();
+                                if (strongestFieldCard.type != GameManager.Instance.hokm) {
                                     wsi = findweakestindex(GameManager.Instance.hokm, player);
                                 } else {
-                                    wsi = findweakeststrongindex(GameManager.Instance.hokm, player, fff);
+                                    wsi = findweakeststrongindex(GameManager.Instance.hokm, player, strongestFieldCard);
                                 }
 
                                 if (wsi != -1) {
@@ -789,59 +789,59 @@ public class AI {
     }
 
     public int chooseHokm() {
-        int[] array = new int[4];
-        int[] array2 = new int[4];
-        int[] array3 = new int[4];
-        int[] array4 = new int[4];
+        int[] typeCounts = new int[4];
+        int[] sumOfNumbers = new int[4];
+        int[] lowestNumbers = new int[4];
+        int[] highestNumbers = new int[4];
         for (int i = 0; i < 4; i++) {
-            array[i] = 0;
-            array2[i] = 0;
-            array3[i] = 13;
-            array4[i] = -1;
+            typeCounts[i] = 0;
+            sumOfNumbers[i] = 0;
+            lowestNumbers[i] = 13;
+            highestNumbers[i] = -1;
         }
 
-        for (int j = 0; j < 5; j++) {
-            array[(int)player.cards[j].type]++;
-            array2[(int)player.cards[j].type] += player.cards[j].number;
-            if (array3[(int)player.cards[j].type] > player.cards[j].number) {
-                array3[(int)player.cards[j].type] = player.cards[j].number;
+        for (int i = 0; i < 5; i++) {
+            typeCounts[(int)player.cards[i].type]++;
+            sumOfNumbers[(int)player.cards[i].type] += player.cards[i].number;
+            if (lowestNumbers[(int)player.cards[i].type] > player.cards[i].number) {
+                lowestNumbers[(int)player.cards[i].type] = player.cards[i].number;
             }
 
-            if (array4[(int)player.cards[j].type] < player.cards[j].number) {
-                array4[(int)player.cards[j].type] = player.cards[j].number;
+            if (highestNumbers[(int)player.cards[i].type] < player.cards[i].number) {
+                highestNumbers[(int)player.cards[i].type] = player.cards[i].number;
             }
         }
 
-        int num = array[0];
-        int num2 = 0;
-        for (int k = 1; k < 4; k++) {
-            if (array[k] > num) {
-                num2 = k;
-                num = array[k];
+        int maxCount = typeCounts[0];
+        int bestType = 0;
+        for (int i = 1; i < 4; i++) {
+            if (typeCounts[i] > maxCount) {
+                bestType = i;
+                maxCount = typeCounts[i];
             }
         }
 
         if (UserData.Instance.isGameWithSaras) {
-            if (num == 2) {
-                return 12 - array3[num2] >= array4[num2] ? ((UnityEngine.Random.Range(0, 2) != 1) ? num2 : (array4[num2] == 12 ? 6 : 5)) : ((UnityEngine.Random.Range(0, 2) != 1) ? num2 : 4);
+            if (maxCount == 2) {
+                return 12 - lowestNumbers[bestType] >= highestNumbers[bestType] ? ((UnityEngine.Random.Range(0, 2) != 1) ? bestType : (highestNumbers[bestType] == 12 ? 6 : 5)) : ((UnityEngine.Random.Range(0, 2) != 1) ? bestType : 4);
             } else {
-                int num3 = 0;
-                for (int l = 0; l < 4; l++) {
-                    num3 += array3[l];
+                int sumOfLowest = 0;
+                for (int i = 0; i < 4; i++) {
+                    sumOfLowest += lowestNumbers[i];
                 }
 
-                int num4 = 0;
-                for (int m = 0; m < 4; m++) {
-                    num4 += array2[m];
+                int sumOfAll = 0;
+                for (int i = 0; i < 4; i++) {
+                    sumOfAll += sumOfNumbers[i];
                 }
 
-                if (num3 < 15 || num4 < 22) {
-                    return UnityEngine.Random.Range(0, 5) == 1 ? 5 : num2;
+                if (sumOfLowest < 15 || sumOfAll < 22) {
+                    return UnityEngine.Random.Range(0, 5) == 1 ? 5 : bestType;
                 }
             }
-            return num2;
+            return bestType;
         } else {
-            return num2;
+            return bestType;
         }
     }
 }
