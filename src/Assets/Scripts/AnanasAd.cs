@@ -5,7 +5,7 @@ public class AnanasAd {
 	public Sprite image;
     public AdType type;
     public bool isFullScreen;
-    public string adtoekn = string.Empty;
+    public string adtoken = string.Empty;
     public string link = string.Empty;
     public string metadata = string.Empty;
     public int priority = 1;

@@ -139,7 +139,7 @@ public class Ananas : MonoBehaviour {
 						
 						AnanasAd newad = new AnanasAd();
 						newad.link = link;
-						newad.adtoekn = token;
+						newad.adtoken = token;
 						newad.image = sprpanel;
 						newad.priority = prio;
 						string[] mdsplit = metadata.Split(',');
@@ -182,7 +182,7 @@ public class Ananas : MonoBehaviour {
 					Sprite sprpanel = Sprite.Create(Tex2D, new Rect(0, 0, Tex2D.width, Tex2D.height), Vector2.zero);
 					AnanasAd newad = new AnanasAd();
 					newad.link = link;
-					newad.adtoekn = token;
+					newad.adtoken = token;
 					newad.image = sprpanel;
 					newad.metadata = metadata;
 					newad.priority = prio;
