@@ -30,9 +30,9 @@ public class FadeManager : MonoBehaviour
     {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         
-        Color ttttt = screen.color;
-		ttttt.a = 1f;
-		screen.color = ttttt;
+        Color tempColor = screen.color;
+		tempColor.a = 1f;
+		screen.color = tempColor;
 		
         newFadeIn = true;
 		
