@@ -36,13 +36,12 @@ public class TextManager : MonoBehaviour
 
 	public string GetPersianTextWithEnter (string _in , int _lineLimit)
 	{
-		_result = string.Empty;
 		_result = _in;
 		_temp = string.Empty;
 		int index;
-		int index2;
+		int lineWidth;
 		string tempNext = string.Empty;
-		index2 = 0;
+		lineWidth = 0;
 
 		while (true)  {
 			
@@ -50,14 +49,14 @@ public class TextManager : MonoBehaviour
 			index = _result.IndexOf(" ");
 			int wordLength = (index == -1) ? _result.Length : index;
 			// the line's width with this word and the space after it
-			index2 = (index2 + wordLength + 1);
+			lineWidth = (lineWidth + wordLength + 1);
 
 			if (_result.Length == 0)  {
 				break;
 			}
 
-			if (index2 > _lineLimit + 1 && wordLength <= _lineLimit)  {
-				index2 = 0;
+			if (lineWidth > _lineLimit + 1 && wordLength <= _lineLimit)  {
+				lineWidth = 0;
 				_temp += "\n";
 			}  else  {
 				
