@@ -523,8 +523,7 @@ public class DataBaseHandler : MonoBehaviour
 
 	public int GetMaxOfCards(int index)
 	{
-		int num = PlayerPrefs.GetInt("MaxOfCards" + index , 12);
-		return num;
+		return PlayerPrefs.GetInt("MaxOfCards" + index , 12);
 	}
 	public void SetMaxOfCards(int index , int num)
 	{
@@ -534,8 +533,7 @@ public class DataBaseHandler : MonoBehaviour
 
 	public int GetTypesGone(int index)
 	{
-		int num = PlayerPrefs.GetInt("TypesGone" + index , 12);
-		return num;
+		return PlayerPrefs.GetInt("TypesGone" + index , 12);
 	}
 
 	public void SetTypesGone(int index , int num)
@@ -545,8 +543,7 @@ public class DataBaseHandler : MonoBehaviour
 	}
 	public int GetNadare(int index , int pid)
 	{
-		int num = PlayerPrefs.GetInt("Nadare" + index + ":" + pid , 0);
-		return num;
+		return PlayerPrefs.GetInt("Nadare" + index + ":" + pid , 0);
 	}
 	public void SetNadare(int index , int pid , bool nad)
 	{
@@ -556,8 +553,7 @@ public class DataBaseHandler : MonoBehaviour
 
 	public int GetAIHokmLazem()
 	{
-		int num = PlayerPrefs.GetInt("HokmLazem" , 0);
-		return num;
+		return PlayerPrefs.GetInt("HokmLazem" , 0);
 	}
 	public void SetAIHokmLazem(bool hl)
 	{
