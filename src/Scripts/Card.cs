@@ -231,9 +231,9 @@ public class Card : MonoBehaviour
 			print (targetScale);
 			_transform.localScale = _tempScale;
 
-			_tempScale = _transform.eulerAngles;
-			_tempScale.z = endRotation;
-			transform.eulerAngles = _tempScale;
+			_tempRotation = _transform.eulerAngles;
+			_tempRotation.z = endRotation;
+			transform.eulerAngles = _tempRotation;
 
 		}
 	}
