@@ -215,7 +215,7 @@ public class GameManager : MonoBehaviour
   bool _isOwn;
   public IEnumerator FieldCardToPlayer(Player p)
   {
-    _isOwn = (p == players[0] || p == players[2]) ? true : false;
+    _isOwn = p == players[0] || p == players[2];
 
     for (int i = 0; i < fieldCards.Count; i++)
       DataBaseHandler.Instance.AddCardToWin(_isOwn, fieldCards[i]);
@@ -290,10 +290,10 @@ public class GameManager : MonoBehaviour
       {
         maxOfCards[i] = DataBaseHandler.Instance.GetMaxOfCards(i);
         typesGone[i] = DataBaseHandler.Instance.GetTypesGone(i);
-        players[i].ai.hokmlazem = DataBaseHandler.Instance.GetAIHokmLazem() == 0 ? false : true;
+        players[i].ai.hokmlazem = DataBaseHandler.Instance.GetAIHokmLazem() != 0;
 
         for (int j = 0; j < 4; j++)
-          players[i].nadare[j] = DataBaseHandler.Instance.GetNadare(i, j) == 0 ? false : true;
+          players[i].nadare[j] = DataBaseHandler.Instance.GetNadare(i, j) != 0;
       }
 
       for (int i = 0; i < players.Length; i++)
@@ -499,7 +499,7 @@ public class GameManager : MonoBehaviour
 
 
 
-      int current = UnityEngine.Random.Range(0, 4);
+      int current = Random.Range(0, 4);
       int counter = 0;
       while (true)
       {
@@ -533,7 +533,7 @@ public class GameManager : MonoBehaviour
   }
 
   public Ananas DownAds;
-  public UnityEngine.UI.Image DownAdsImage;
+  public Image DownAdsImage;
   public Canvas DownAdsCanvas;
   public IEnumerator HandleDownAds()
   {
@@ -1015,8 +1015,8 @@ public class GameManager : MonoBehaviour
           }
         }
 
-        UserData.Instance.win = team1GameScore >= 7 ? true : false;
-        UserData.Instance.lose = team2GameScore >= 7 ? true : false;
+        UserData.Instance.win = team1GameScore >= 7;
+        UserData.Instance.lose = team2GameScore >= 7;
         adad.DisableBannerAds();
 
         if (!PlayerPrefs.HasKey("rate"))
@@ -1041,7 +1041,7 @@ public class GameManager : MonoBehaviour
           {
             if (AndroidBridge.Instance.ad[1] != null)
             {
-              GameManager.Instance.EnableLoseShowVideoPanel();
+              EnableLoseShowVideoPanel();
             }
             else
               isDontHaveAddForLastDast = true;
