@@ -100,7 +100,7 @@ namespace Hokm.Example
 				Engine.PressKey(KeyCode.Escape);
 			else if (input == "ad" && gm.DownAdsCanvas.gameObject.activeSelf)
 				Engine.Post(gm.DownAds.AdClicked);
-			else if (prompt == "trump" && isNumber && number >= 0 && number < (gm.hokmPanelWithSaras.activeSelf ? 7 : 4))
+			else if (prompt == "trump" && isNumber && number >= 0 && number < (gm.hokmPanelWithSaras.activeSelf ? trumpNames.Length : 4))
 				Engine.Post(() => gm.HokmButton(number));
 			else if (prompt == "trump" && input == "video" && gm.videoButton.activeSelf)
 				Engine.Post(gm.EnableShowVideoPanel);

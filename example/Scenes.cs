@@ -96,7 +96,7 @@ namespace Hokm.Example
 			gm.firstPlayerPlacePositionForHokm = new[] { Point("Place0", 0, -1), Point("Place1", 2, 0), Point("Place2", 0, 1), Point("Place3", -2, 0) };
 			gm.firstPlayerHandPositionForHokm = new[] { Point("Hand0", 0, -3), Point("Hand1", 6, 0), Point("Hand2", 0, 3), Point("Hand3", -6, 0) };
 			gm.hokmImagesSource = new Sprite[7];
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < gm.hokmImagesSource.Length; i++)
 				gm.hokmImagesSource[i] = Blank();
 			gm.hokmImage = Make<Image>("HokmImage");
 			gm.hokmImageMove = gm.hokmImage.gameObject.AddComponent<MoveScript>();
